@@ -328,7 +328,7 @@ namespace SDVXChartManager
                 Image imgToCopy = ResizeImage(imgOri, new Size(452, 452)); // base, big
                 var tmpPath2 = Path.Combine(tmpPath, String.Format("{0}_b_ifs", jid));
                 Directory.CreateDirectory(Path.Combine(tmpPath2, "tex"));
-                imgToCopy.Save(Path.Combine(tmpPath2, String.Format("tex\\{0}_b.png", jid)), System.Drawing.Imaging.ImageFormat.Png);
+                imgToCopy.Save(Path.Combine(tmpPath2, "tex", String.Format("{0}_b.png", jid)), System.Drawing.Imaging.ImageFormat.Png);
                 imgToCopy.Dispose();
                 var writer = new StreamWriter(Path.Combine(tmpPath2, @"tex\texturelist.xml"));
                 writer.Write(String.Format(Properties.Resources.textureListBig, jid + "_b"));
@@ -352,13 +352,13 @@ namespace SDVXChartManager
                 }
 
                 imgToCopy = ResizeImage(imgOri, new Size(202, 202)); // jacket
-                imgToCopy.Save(Path.Combine(sdvxPath, String.Format(@"data_mods\kvolt\graphics\s_jacket25_ifs\{0}.png", jid)), System.Drawing.Imaging.ImageFormat.Png);
+                imgToCopy.Save(Path.Combine(sdvxPath, "data_mods", "kvolt", "graphics", "s_jacket25_ifs", String.Format("{0}.png", jid)), System.Drawing.Imaging.ImageFormat.Png);
                 imgToCopy.Dispose();
 
                 imgToCopy = ResizeImage(imgOri, new Size(74, 74)); // jacket, small
                 tmpPath2 = Path.Combine(tmpPath, String.Format("{0}_s_ifs", jid));
                 Directory.CreateDirectory(Path.Combine(tmpPath2, "tex"));
-                imgToCopy.Save(Path.Combine(tmpPath2, String.Format("tex\\{0}_s.png", jid)), System.Drawing.Imaging.ImageFormat.Png);
+                imgToCopy.Save(Path.Combine(tmpPath2, "tex", String.Format("{0}_s.png", jid)), System.Drawing.Imaging.ImageFormat.Png);
                 imgToCopy.Dispose();
                 writer = new StreamWriter(Path.Combine(tmpPath2, @"tex\texturelist.xml"));
                 writer.Write(String.Format(Properties.Resources.textureListSmall, jid + "_s"));
