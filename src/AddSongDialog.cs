@@ -87,8 +87,8 @@ namespace SDVXChartManager
             if (musicId < 0 || musicId >= musicMap.Length)
             {
                 MessageBox.Show("Invalid Music ID.", "Error", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
-                // buttonOK has DialogResult.OK, so clicking it would close the form. Resetting to
-                // None keeps the dialog open, and FormClosing also cancels while it is None.
+                // DialogResult stays None, so the dialog stays open; FormClosing also cancels
+                // while it is None.
                 DialogResult = DialogResult.None;
                 return;
             }
