@@ -22,7 +22,7 @@ namespace SDVXChartManager
         };
 
         private String gameFolder;
-        internal MusicBase[] musicMap = new MusicBase[1536];
+        internal MusicBase[] musicMap;
 
         private String DatabasePath
         {
