@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Text;
 using System.Threading;
@@ -144,7 +145,7 @@ namespace SDVXChartManager
                                 {
                                     // Seconds are converted to whole milliseconds, e.g. "123.4567"
                                     // becomes 123456.
-                                    diff.MusicLength = (int)Math.Floor(Single.Parse(parts[1].Trim()) * 1000f);
+                                    diff.MusicLength = (int)Math.Floor(Single.Parse(parts[1].Trim(), CultureInfo.InvariantCulture) * 1000f);
                                 }
                             }
                         }
@@ -441,11 +442,11 @@ namespace SDVXChartManager
             // applied, so the delay is not added.
             if (musicOffset > 0)
             {
-                soxArgument = String.Format("trim {0:F3} pad 0 {1:F3}", musicOffset / 1000f, musicDelay / 1000f);
+                soxArgument = String.Format(CultureInfo.InvariantCulture, "trim {0:F3} pad 0 {1:F3}", musicOffset / 1000f, musicDelay / 1000f);
             }
             else if (musicOffset < 0)
             {
-                soxArgument = String.Format("pad {0:F3} {1:F3}", -musicOffset / 1000f, musicDelay / 1000f);
+                soxArgument = String.Format(CultureInfo.InvariantCulture, "pad {0:F3} {1:F3}", -musicOffset / 1000f, musicDelay / 1000f);
             }
             var soxProcess = new ProcessStartInfo();
             soxProcess.FileName = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, @"dist\sox.exe");
@@ -511,7 +512,7 @@ namespace SDVXChartManager
             soxProcess.WorkingDirectory = preTempPath;
             // Plays from the preview offset, with a 0.25 s fade-in, a 10 s stop point and a 1 s
             // fade-out.
-            soxProcess.Arguments = String.Format("{0} result.wav trim {1:F3} fade h 0.25 10 1", QuoteArgument(prePath), preOffset / 1000f);
+            soxProcess.Arguments = String.Format(CultureInfo.InvariantCulture, "{0} result.wav trim {1:F3} fade h 0.25 10 1", QuoteArgument(prePath), preOffset / 1000f);
             using (var convert = Process.Start(soxProcess))
             {
                 convert.WaitForExit();

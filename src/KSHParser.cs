@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -49,11 +50,11 @@ namespace SDVXChartManager
                         string[] tempos = data[1].Split(new char[] { '-' });
                         float mintempo = 0;
                         float maxtempo = 0;
-                        if (!float.TryParse(tempos[0], out mintempo))
+                        if (!float.TryParse(tempos[0], NumberStyles.Float, CultureInfo.InvariantCulture, out mintempo))
                         {
                             mintempo = 0;
                         }
-                        if (!float.TryParse(tempos[1], out maxtempo))
+                        if (!float.TryParse(tempos[1], NumberStyles.Float, CultureInfo.InvariantCulture, out maxtempo))
                         {
                             maxtempo = 0;
                         }
@@ -66,7 +67,7 @@ namespace SDVXChartManager
                     else
                     {
                         float tempo = 0;
-                        if(!float.TryParse(data[1], out tempo))
+                        if(!float.TryParse(data[1], NumberStyles.Float, CultureInfo.InvariantCulture, out tempo))
                         {
                             tempo = 0;
                         }
@@ -78,7 +79,7 @@ namespace SDVXChartManager
                 else if(data[0]=="mvol")
                 {
                     float vol = 75;
-                    if(!float.TryParse(data[1], out vol))
+                    if(!float.TryParse(data[1], NumberStyles.Float, CultureInfo.InvariantCulture, out vol))
                     {
                         vol = 75;
                     }
@@ -150,7 +151,7 @@ namespace SDVXChartManager
                 else if (data[0] == "level")
                 {
                     float level = 1;
-                    if(!float.TryParse(data[1], out level))
+                    if(!float.TryParse(data[1], NumberStyles.Float, CultureInfo.InvariantCulture, out level))
                     {
                         level = 1;
                     }
@@ -175,7 +176,7 @@ namespace SDVXChartManager
                 else if (data[0] == "o")
                 {
                     float offset = 0;
-                    if(!float.TryParse(data[1], out offset))
+                    if(!float.TryParse(data[1], NumberStyles.Float, CultureInfo.InvariantCulture, out offset))
                     {
                         offset = 0;
                     }
@@ -184,7 +185,7 @@ namespace SDVXChartManager
                 else if(data[0]=="po")
                 {
                     float prev = 0;
-                    if (!float.TryParse(data[1], out prev))
+                    if (!float.TryParse(data[1], NumberStyles.Float, CultureInfo.InvariantCulture, out prev))
                     {
                         prev = 0;
                     }
@@ -239,9 +240,7 @@ namespace SDVXChartManager
                         }
                         else if(results[0]=="padding_bpm")
                         {
-                            // float.Parse uses the current culture, so the decimal separator must
-                            // match what the converter writes.
-                            diff.PaddingBPM = float.Parse(results[1]);
+                            diff.PaddingBPM = float.Parse(results[1], CultureInfo.InvariantCulture);
                         }
                         else if(results[0]=="padding_time")
                         {
@@ -266,9 +265,7 @@ namespace SDVXChartManager
             psi.Arguments = $"convert {QuoteArgument(filename)} {QuoteArgument(target)}";
             if(skipfirst)
             {
-                // The bpm is formatted with the current culture when it is put into the argument
-                // string.
-                psi.Arguments += $" padding {beat} {bpm}";
+                psi.Arguments += $" padding {beat} {bpm.ToString(CultureInfo.InvariantCulture)}";
             }
             psi.UseShellExecute = false;
             psi.CreateNoWindow = true;

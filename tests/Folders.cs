@@ -1,7 +1,9 @@
 using System;
 using System.Diagnostics;
 using System.Drawing;
+using System.Globalization;
 using System.IO;
+using System.Threading;
 using NUnit.Framework;
 
 namespace SDVXChartManager.Tests
@@ -39,6 +41,25 @@ namespace SDVXChartManager.Tests
                 File.Copy(file, target);
             }
             return game;
+        }
+
+        /// <summary>
+        /// Runs body in a culture that writes decimals with a comma, on this thread and on the
+        /// threads it starts.
+        /// </summary>
+        internal static void InCommaCulture(Action body)
+        {
+            var culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = CultureInfo.DefaultThreadCurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                body();
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+                CultureInfo.DefaultThreadCurrentCulture = null;
+            }
         }
 
         internal static void Sox(String folder, String arguments)

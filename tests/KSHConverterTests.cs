@@ -58,14 +58,22 @@ namespace SDVXChartManager.Tests
             var form = new MainForm();
             form.LoadGameFolder(game);
             form.CreateModFolders();
-            var converter = new KSHConverter(Folders.ChartFolder(), game);
-            converter.MusicInfo.ID = 42;
-            converter.StartConvert();
-            var watch = Stopwatch.StartNew();
-            while (converter.Progress < converter.MaxProgress && watch.Elapsed.TotalSeconds < 120)
+            // Audio left in the converter's tmp folder by an earlier run must not stand in for this one.
+            var tmp = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "tmp");
+            if (Directory.Exists(tmp)) Directory.Delete(tmp, true);
+            KSHConverter converter = null;
+            // The sox lengths and arguments keep their dot decimals in a comma culture.
+            Folders.InCommaCulture(() =>
             {
-                System.Threading.Thread.Sleep(200);
-            }
+                converter = new KSHConverter(Folders.ChartFolder(), game);
+                converter.MusicInfo.ID = 42;
+                converter.StartConvert();
+                var watch = Stopwatch.StartNew();
+                while (converter.Progress < converter.MaxProgress && watch.Elapsed.TotalSeconds < 120)
+                {
+                    System.Threading.Thread.Sleep(200);
+                }
+            });
             Assert.AreEqual(converter.MaxProgress, converter.Progress);
 
             var mod = Path.Combine(game, "data_mods", "kvolt");

@@ -14,7 +14,9 @@ namespace SDVXChartManager.Tests
             try
             {
                 File.WriteAllText(path, "title=Song\nartist=Someone\nt=120.5-180\nmvol=60\n--\n");
-                var music = KSHParser.GetMusicData(path);
+                Music music = null;
+                // The chart's dot decimals read the same in a comma culture.
+                Folders.InCommaCulture(() => music = KSHParser.GetMusicData(path));
                 Assert.AreEqual("Song", music.Title);
                 Assert.AreEqual("Someone", music.Artist);
                 Assert.AreEqual(12050, music.BPMMin);
