@@ -118,6 +118,12 @@ namespace SDVXChartManager
                         paddingData[diff.MusicPath] = new Tuple<int, float, int, int>(
                             diff.Padding, diff.PaddingBPM, diff.PaddingBeat, fxmax);
                     }
+                    else if (paddingData[diff.MusicPath].Item4 < diff.FXEndingTime)
+                    {
+                        var kept = paddingData[diff.MusicPath];
+                        paddingData[diff.MusicPath] = new Tuple<int, float, int, int>(
+                            kept.Item1, kept.Item2, kept.Item3, diff.FXEndingTime);
+                    }
                 }
                 if (!musicLength.ContainsKey(diff.MusicPath))
                 {

@@ -43,6 +43,20 @@ namespace SDVXChartManager.Tests
             StringAssert.StartsWith("Music length is longer than the 162500ms limit", new KSHConverter(folder, game).Failed);
         }
 
+        [Test]
+        public void DifficultiesOfOneMusicFileShareTheLongestFXEnding()
+        {
+            // One of the two folders lists the longer chart after the shorter one.
+            foreach (var longer in new String[] { "light", "extended" })
+            {
+                var folder = Folders.ChartFolder();
+                File.WriteAllText(Path.Combine(folder, longer + ".ksh"), Folders.Chart(longer, "") + "0000|00|--\n--\n0000|00|--\n--\n");
+                var converter = new KSHConverter(folder, Folders.CopyGame());
+                Assert.AreEqual(8000, converter.MusicInfo.Difficulties[DifficultyName.NOV].FXEndingTime, longer);
+                Assert.AreEqual(8000, converter.MusicInfo.Difficulties[DifficultyName.EXH].FXEndingTime, longer);
+            }
+        }
+
         private static void AssertBank(String path)
         {
             var bank = File.ReadAllBytes(path);
