@@ -444,13 +444,13 @@ namespace SDVXChartManager
             Directory.CreateDirectory(tempPath);
             String soxArgument = "";
             // A positive offset trims the start of the audio. A negative one pads silence in
-            // front, e.g. -400 with delay 2000 gives "pad 0.400 2.000". At zero no effect is
-            // applied, so the delay is not added.
+            // front, e.g. -400 with delay 2000 gives "pad 0.400 2.000". At zero only the delay is
+            // padded after the track.
             if (musicOffset > 0)
             {
                 soxArgument = String.Format(CultureInfo.InvariantCulture, "trim {0:F3} pad 0 {1:F3}", musicOffset / 1000f, musicDelay / 1000f);
             }
-            else if (musicOffset < 0)
+            else if (musicOffset < 0 || musicDelay > 0)
             {
                 soxArgument = String.Format(CultureInfo.InvariantCulture, "pad {0:F3} {1:F3}", -musicOffset / 1000f, musicDelay / 1000f);
             }

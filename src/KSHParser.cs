@@ -30,7 +30,7 @@ namespace SDVXChartManager
 
                 // A line without '=' leaves data with one element. It only reaches data[1] when
                 // its whole text equals a key, such as a bare "title".
-                string[] data = line.Split(new char[] { '=' });
+                string[] data = line.Split(new char[] { '=' }, 2);
                 if(data[0] == "title")
                 {
                     music.Title = data[1];
@@ -128,7 +128,7 @@ namespace SDVXChartManager
                     break; //stop parsing
                 }
 
-                string[] data = line.Split(new char[] { '=' });
+                string[] data = line.Split(new char[] { '=' }, 2);
                 if (data[0] == "illustrator")
                 {
                     diff.Illustrator = data[1];
