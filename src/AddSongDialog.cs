@@ -152,9 +152,10 @@ namespace SDVXChartManager
 
         private void AddSongDialog_FormClosing(object sender, FormClosingEventArgs e)
         {
-            // This blocks closing, including with the window's close button, while the result is
-            // None: before Add is pressed and during conversion.
-            if (DialogResult == DialogResult.None) e.Cancel = true;
+            // This blocks closing while the result is None. The window's close button sets a modal
+            // dialog's result to Cancel before this runs, so that close is blocked too while the
+            // progress timer follows the conversion.
+            if (DialogResult == DialogResult.None || (DialogResult != DialogResult.OK && progressTimer.Enabled)) e.Cancel = true;
         }
 
         private void Button1_Click(object sender, EventArgs e)
