@@ -50,6 +50,7 @@ namespace SDVXChartManager.Tests
         internal static void InCommaCulture(Action body)
         {
             var culture = Thread.CurrentThread.CurrentCulture;
+            var threadCulture = CultureInfo.DefaultThreadCurrentCulture;
             Thread.CurrentThread.CurrentCulture = CultureInfo.DefaultThreadCurrentCulture = new CultureInfo("de-DE");
             try
             {
@@ -58,7 +59,7 @@ namespace SDVXChartManager.Tests
             finally
             {
                 Thread.CurrentThread.CurrentCulture = culture;
-                CultureInfo.DefaultThreadCurrentCulture = null;
+                CultureInfo.DefaultThreadCurrentCulture = threadCulture;
             }
         }
 
