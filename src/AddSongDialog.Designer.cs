@@ -35,7 +35,7 @@ namespace SDVXChartManager
             this.label1 = new System.Windows.Forms.Label();
             this.label2 = new System.Windows.Forms.Label();
             this.comboDiff = new System.Windows.Forms.ComboBox();
-            this.button1 = new System.Windows.Forms.Button();
+            this.buttonAutoID = new System.Windows.Forms.Button();
             this.progressBar = new System.Windows.Forms.ProgressBar();
             this.labelStatus = new System.Windows.Forms.Label();
             this.labelTitle = new System.Windows.Forms.Label();
@@ -100,15 +100,15 @@ namespace SDVXChartManager
             this.comboDiff.Size = new System.Drawing.Size(143, 32);
             this.comboDiff.TabIndex = 11;
             // 
-            // button1
+            // buttonAutoID
             // 
-            this.button1.Location = new System.Drawing.Point(280, 223);
-            this.button1.Name = "button1";
-            this.button1.Size = new System.Drawing.Size(117, 41);
-            this.button1.TabIndex = 12;
-            this.button1.Text = "Auto ID";
-            this.button1.UseVisualStyleBackColor = true;
-            this.button1.Click += new System.EventHandler(this.Button1_Click);
+            this.buttonAutoID.Location = new System.Drawing.Point(280, 223);
+            this.buttonAutoID.Name = "buttonAutoID";
+            this.buttonAutoID.Size = new System.Drawing.Size(117, 41);
+            this.buttonAutoID.TabIndex = 12;
+            this.buttonAutoID.Text = "Auto ID";
+            this.buttonAutoID.UseVisualStyleBackColor = true;
+            this.buttonAutoID.Click += new System.EventHandler(this.ButtonAutoID_Click);
             // 
             // progressBar
             // 
@@ -143,7 +143,7 @@ namespace SDVXChartManager
             this.Controls.Add(this.labelTitle);
             this.Controls.Add(this.labelStatus);
             this.Controls.Add(this.progressBar);
-            this.Controls.Add(this.button1);
+            this.Controls.Add(this.buttonAutoID);
             this.Controls.Add(this.comboDiff);
             this.Controls.Add(this.label2);
             this.Controls.Add(this.label1);
@@ -172,7 +172,7 @@ namespace SDVXChartManager
         private System.Windows.Forms.Label label1;
         private System.Windows.Forms.Label label2;
         private System.Windows.Forms.ComboBox comboDiff;
-        private System.Windows.Forms.Button button1;
+        private System.Windows.Forms.Button buttonAutoID;
         private System.Windows.Forms.ProgressBar progressBar;
         private System.Windows.Forms.Label labelStatus;
         private System.Windows.Forms.Label labelTitle;

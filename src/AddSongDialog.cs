@@ -15,7 +15,7 @@ namespace SDVXChartManager
         /// Scans downward from the highest slot, 1535, and returns the first empty one, or -1 when
         /// every slot from 1535 to 0 is taken. musicMap must hold at least 1536 entries.
         /// </summary>
-        private int FindAvaliableID()
+        private int FindAvailableID()
         {
             int ret = 1535;
             for (; ret >= 0 && musicMap[ret] != null; ret--) ;
@@ -27,7 +27,7 @@ namespace SDVXChartManager
             InitializeComponent();
             this.converter = converter;
             this.musicMap = musicMap;
-            this.autoID = FindAvaliableID();
+            this.autoID = FindAvailableID();
             this.caller = caller;
         }
 
@@ -38,7 +38,7 @@ namespace SDVXChartManager
 
         private void AddSongDialog_Load(object sender, EventArgs e)
         {
-            // A negative ID means FindAvaliableID found no free slot, so the dialog closes as
+            // A negative ID means FindAvailableID found no free slot, so the dialog closes as
             // cancelled before any field is filled.
             if (autoID < 0)
             {
@@ -121,7 +121,7 @@ namespace SDVXChartManager
                 return;
             }
             buttonOK.Enabled = false;
-            button1.Enabled = false;
+            buttonAutoID.Enabled = false;
             textBoxMusicID.Enabled = false;
             comboDiff.Enabled = false;
             converter.MusicInfo.ID = musicId;
@@ -158,7 +158,7 @@ namespace SDVXChartManager
             if (DialogResult == DialogResult.None || (DialogResult != DialogResult.OK && progressTimer.Enabled)) e.Cancel = true;
         }
 
-        private void Button1_Click(object sender, EventArgs e)
+        private void ButtonAutoID_Click(object sender, EventArgs e)
         {
             AutoID();
         }
