@@ -129,7 +129,7 @@ namespace SDVXChartManager
                 {
                     // Each distinct music file is probed once with sox "stat". Later difficulties
                     // reuse the stored length.
-                    using (var ffProbe = Process.Start(new ProcessStartInfo()
+                    using (var soxProbe = Process.Start(new ProcessStartInfo()
                     {
                         FileName = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, @"dist\sox.exe"),
                         Arguments = String.Format("{0} -n stat", QuoteArgument(diff.MusicPath)),
@@ -141,7 +141,7 @@ namespace SDVXChartManager
                     }))
                     {
                         // sox writes its stat report to standard error, not standard output.
-                        using (var outStream = ffProbe.StandardError)
+                        using (var outStream = soxProbe.StandardError)
                         {
                             for (; !outStream.EndOfStream;)
                             {
@@ -155,8 +155,8 @@ namespace SDVXChartManager
                                 }
                             }
                         }
-                        ffProbe.WaitForExit();
-                        if (ffProbe.ExitCode != 0)
+                        soxProbe.WaitForExit();
+                        if (soxProbe.ExitCode != 0)
                         {
                             Failed = "Music file error. Maybe the music file does not exists.";
                             return;
@@ -353,9 +353,9 @@ namespace SDVXChartManager
                 convertProcess.RedirectStandardOutput = true;
                 convertProcess.WorkingDirectory = Path.Combine(sdvxPath, String.Format(@"data_mods\kvolt\graphics\jk"));
                 convertProcess.CreateNoWindow = true;
-                using (var covert = Process.Start(convertProcess))
+                using (var convert = Process.Start(convertProcess))
                 {
-                    covert.WaitForExit();
+                    convert.WaitForExit();
                 }
 
                 imgToCopy = ResizeImage(imgOri, new Size(202, 202)); // jacket
@@ -377,9 +377,9 @@ namespace SDVXChartManager
                 writer.Write(Properties.Resources.version);
                 writer.Close();
                 convertProcess.Arguments = String.Format("-y \"{0}\"", tmpPath2);
-                using (var covert = Process.Start(convertProcess))
+                using (var convert = Process.Start(convertProcess))
                 {
-                    covert.WaitForExit();
+                    convert.WaitForExit();
                 }
 
                 imgOri.Dispose();
@@ -478,16 +478,16 @@ namespace SDVXChartManager
                 convert.WaitForExit();
             }
 
-            var tackProcess = new ProcessStartInfo();
-            tackProcess.FileName = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, @"dist\2dxBuild.exe");
-            tackProcess.Arguments = String.Format("\"{0}.2dx\"", mid);
-            tackProcess.UseShellExecute = false;
-            tackProcess.RedirectStandardOutput = true;
-            tackProcess.WorkingDirectory = tempPath;
-            tackProcess.CreateNoWindow = true;
-            using (var tack = Process.Start(tackProcess))
+            var buildProcess = new ProcessStartInfo();
+            buildProcess.FileName = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, @"dist\2dxBuild.exe");
+            buildProcess.Arguments = String.Format("\"{0}.2dx\"", mid);
+            buildProcess.UseShellExecute = false;
+            buildProcess.RedirectStandardOutput = true;
+            buildProcess.WorkingDirectory = tempPath;
+            buildProcess.CreateNoWindow = true;
+            using (var build = Process.Start(buildProcess))
             {
-                tack.WaitForExit();
+                build.WaitForExit();
             }
             var path = Path.Combine(tempPath, String.Format("{0}.2dx", mid));
             if (File.Exists(path))
@@ -529,11 +529,11 @@ namespace SDVXChartManager
             {
                 convert.WaitForExit();
             }
-            tackProcess.Arguments = String.Format("\"{0}.2dx\"", preid);
-            tackProcess.WorkingDirectory = preTempPath;
-            using (var tack = Process.Start(tackProcess))
+            buildProcess.Arguments = String.Format("\"{0}.2dx\"", preid);
+            buildProcess.WorkingDirectory = preTempPath;
+            using (var build = Process.Start(buildProcess))
             {
-                tack.WaitForExit();
+                build.WaitForExit();
             }
             var prepath2 = Path.Combine(preTempPath, String.Format("{0}.2dx", preid));
             if (File.Exists(prepath2))
