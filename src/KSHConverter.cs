@@ -333,22 +333,22 @@ namespace SDVXChartManager
                 // Three sizes are produced: 452 px and 74 px packed by ifstools, and 202 px
                 // written directly as a png.
                 Image imgToCopy = ResizeImage(imgOri, new Size(452, 452)); // base, big
-                var tmpPath2 = Path.Combine(tmpPath, String.Format("{0}_b_ifs", jid));
-                Directory.CreateDirectory(Path.Combine(tmpPath2, "tex"));
-                imgToCopy.Save(Path.Combine(tmpPath2, "tex", String.Format("{0}_b.png", jid)), System.Drawing.Imaging.ImageFormat.Png);
+                var ifsPath = Path.Combine(tmpPath, String.Format("{0}_b_ifs", jid));
+                Directory.CreateDirectory(Path.Combine(ifsPath, "tex"));
+                imgToCopy.Save(Path.Combine(ifsPath, "tex", String.Format("{0}_b.png", jid)), System.Drawing.Imaging.ImageFormat.Png);
                 imgToCopy.Dispose();
-                var writer = new StreamWriter(Path.Combine(tmpPath2, @"tex\texturelist.xml"));
+                var writer = new StreamWriter(Path.Combine(ifsPath, @"tex\texturelist.xml"));
                 writer.Write(String.Format(Properties.Resources.textureListBig, jid + "_b"));
                 writer.Close();
-                writer = new StreamWriter(Path.Combine(tmpPath2, "magic"));
+                writer = new StreamWriter(Path.Combine(ifsPath, "magic"));
                 writer.Write(Properties.Resources.magic);
                 writer.Close();
-                writer = new StreamWriter(Path.Combine(tmpPath2, "version.xml"));
+                writer = new StreamWriter(Path.Combine(ifsPath, "version.xml"));
                 writer.Write(Properties.Resources.version);
                 writer.Close();
                 var convertProcess = new ProcessStartInfo();
                 convertProcess.FileName = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, @"dist\ifstools.exe");
-                convertProcess.Arguments = String.Format("-y \"{0}\"", tmpPath2);
+                convertProcess.Arguments = String.Format("-y \"{0}\"", ifsPath);
                 convertProcess.UseShellExecute = false;
                 convertProcess.RedirectStandardOutput = true;
                 convertProcess.WorkingDirectory = Path.Combine(sdvxPath, String.Format(@"data_mods\kvolt\graphics\jk"));
@@ -363,20 +363,20 @@ namespace SDVXChartManager
                 imgToCopy.Dispose();
 
                 imgToCopy = ResizeImage(imgOri, new Size(74, 74)); // jacket, small
-                tmpPath2 = Path.Combine(tmpPath, String.Format("{0}_s_ifs", jid));
-                Directory.CreateDirectory(Path.Combine(tmpPath2, "tex"));
-                imgToCopy.Save(Path.Combine(tmpPath2, "tex", String.Format("{0}_s.png", jid)), System.Drawing.Imaging.ImageFormat.Png);
+                ifsPath = Path.Combine(tmpPath, String.Format("{0}_s_ifs", jid));
+                Directory.CreateDirectory(Path.Combine(ifsPath, "tex"));
+                imgToCopy.Save(Path.Combine(ifsPath, "tex", String.Format("{0}_s.png", jid)), System.Drawing.Imaging.ImageFormat.Png);
                 imgToCopy.Dispose();
-                writer = new StreamWriter(Path.Combine(tmpPath2, @"tex\texturelist.xml"));
+                writer = new StreamWriter(Path.Combine(ifsPath, @"tex\texturelist.xml"));
                 writer.Write(String.Format(Properties.Resources.textureListSmall, jid + "_s"));
                 writer.Close();
-                writer = new StreamWriter(Path.Combine(tmpPath2, "magic"));
+                writer = new StreamWriter(Path.Combine(ifsPath, "magic"));
                 writer.Write(Properties.Resources.magic);
                 writer.Close();
-                writer = new StreamWriter(Path.Combine(tmpPath2, "version.xml"));
+                writer = new StreamWriter(Path.Combine(ifsPath, "version.xml"));
                 writer.Write(Properties.Resources.version);
                 writer.Close();
-                convertProcess.Arguments = String.Format("-y \"{0}\"", tmpPath2);
+                convertProcess.Arguments = String.Format("-y \"{0}\"", ifsPath);
                 using (var convert = Process.Start(convertProcess))
                 {
                     convert.WaitForExit();
@@ -535,12 +535,12 @@ namespace SDVXChartManager
             {
                 build.WaitForExit();
             }
-            var prepath2 = Path.Combine(preTempPath, String.Format("{0}.2dx", preid));
-            if (File.Exists(prepath2))
+            var preBuiltPath = Path.Combine(preTempPath, String.Format("{0}.2dx", preid));
+            if (File.Exists(preBuiltPath))
             {
                 var destPath = Path.Combine(sdvxPath, @"data_mods\kvolt\sound\preview", String.Format("{0}.2dx", preid));
                 if (File.Exists(destPath)) File.Delete(destPath);
-                File.Move(prepath2, destPath);
+                File.Move(preBuiltPath, destPath);
             }
             Interlocked.Increment(ref progress);
         }
