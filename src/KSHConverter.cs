@@ -143,7 +143,7 @@ namespace SDVXChartManager
                         // sox writes its stat report to standard error, not standard output.
                         using (var outStream = soxProbe.StandardError)
                         {
-                            for (; !outStream.EndOfStream;)
+                            while (!outStream.EndOfStream)
                             {
                                 var outLine = outStream.ReadLine();
                                 var parts = outLine.Split(':');
@@ -300,7 +300,7 @@ namespace SDVXChartManager
 
         public static Image ResizeImage(Image imgToResize, Size size)
         {
-            return (Image)(new Bitmap(imgToResize, size));
+            return new Bitmap(imgToResize, size);
         }
 
         /// <summary>
@@ -328,7 +328,7 @@ namespace SDVXChartManager
                 Image imgOri;
                 using (var bmpTemp = new Bitmap(jacketPath))
                 {
-                    imgOri = (Image)(new Bitmap(bmpTemp));
+                    imgOri = new Bitmap(bmpTemp);
                 }
                 // Three sizes are produced: 452 px and 74 px packed by ifstools, and 202 px
                 // written directly as a png.
@@ -351,7 +351,7 @@ namespace SDVXChartManager
                 convertProcess.Arguments = String.Format("-y \"{0}\"", ifsPath);
                 convertProcess.UseShellExecute = false;
                 convertProcess.RedirectStandardOutput = true;
-                convertProcess.WorkingDirectory = Path.Combine(sdvxPath, String.Format(@"data_mods\kvolt\graphics\jk"));
+                convertProcess.WorkingDirectory = Path.Combine(sdvxPath, @"data_mods\kvolt\graphics\jk");
                 convertProcess.CreateNoWindow = true;
                 using (var convert = Process.Start(convertProcess))
                 {
@@ -468,7 +468,7 @@ namespace SDVXChartManager
 
             var bemaniConvertProcess = new ProcessStartInfo();
             bemaniConvertProcess.FileName = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, @"dist\2dxWavConvert.exe");
-            bemaniConvertProcess.Arguments = String.Format("result.wav 0.wav");
+            bemaniConvertProcess.Arguments = "result.wav 0.wav";
             bemaniConvertProcess.UseShellExecute = false;
             bemaniConvertProcess.RedirectStandardOutput = true;
             bemaniConvertProcess.WorkingDirectory = tempPath;
@@ -524,7 +524,7 @@ namespace SDVXChartManager
                 convert.WaitForExit();
             }
             bemaniConvertProcess.WorkingDirectory = preTempPath;
-            bemaniConvertProcess.Arguments = String.Format("result.wav 0.wav preview");
+            bemaniConvertProcess.Arguments = "result.wav 0.wav preview";
             using (var convert = Process.Start(bemaniConvertProcess))
             {
                 convert.WaitForExit();
